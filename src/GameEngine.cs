@@ -1405,11 +1405,6 @@ public class GameEngine : MonoBehaviour {
             Global.BGM.Play();
         }
 
-        if (PlayerData.bViewTuto == 0)
-        {
-            TutorialPopup();
-        }
-
         StartCoroutine(StartGame());
 
         Main_UI.enabled = true;
@@ -1425,6 +1420,12 @@ public class GameEngine : MonoBehaviour {
         InGame_UI.enabled = true;
 
         loadedObjects.Add(InGame_UI.gameObject);
+
+        // The tutorial goes on top of the in-game UI, so that the back key closes it first.
+        if (PlayerData.bViewTuto == 0)
+        {
+            TutorialPopup();
+        }
     }
 
     IEnumerator StartGame()
