@@ -66,7 +66,7 @@ public class GPGS : MonoBehaviour {
 	public void SendLeaderBoardScore(int score) {  
 		// When the player is not logged in, the score is dropped rather than queued.
 		if (isLogin) {
-			leaderboard = "LEADERBOARD_ID";
+			leaderboard = SyndraGPGS.leaderboard_world_ranking;
 			Social.ReportScore(score, leaderboard, (bool success) => {
 				if (success) {
 					Debug.Log ("google play service SendLeaderBoardScore success");

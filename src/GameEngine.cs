@@ -265,42 +265,42 @@ public class GameEngine : MonoBehaviour {
                 Result_Tier.spriteName = "Mastery_1";
                 CurrentEXP = PlayerData.EXP - Global.RequireTotalEXP[0];
 
-                Global.google.SendAchievementScore("YOUR_ACHIEVEMENT_TIER_1_ID", 100);
+                Global.google.SendAchievementScore(SyndraGPGS.achievement_mastery_lv1, 100);
                 break;
             case 2:
                 Main_Tier.spriteName = "Mastery_2";
                 Result_Tier.spriteName = "Mastery_2";
                 CurrentEXP = PlayerData.EXP - Global.RequireTotalEXP[1];
 
-                Global.google.SendAchievementScore("YOUR_ACHIEVEMENT_TIER_2_ID", 200);
+                Global.google.SendAchievementScore(SyndraGPGS.achievement_mastery_lv2, 200);
                 break;
             case 3:
                 Main_Tier.spriteName = "Mastery_3";
                 Result_Tier.spriteName = "Mastery_3";
                 CurrentEXP = PlayerData.EXP - Global.RequireTotalEXP[2];
 
-                Global.google.SendAchievementScore("YOUR_ACHIEVEMENT_TIER_3_ID", 300);
+                Global.google.SendAchievementScore(SyndraGPGS.achievement_mastery_lv3, 300);
                 break;
             case 4:
                 Main_Tier.spriteName = "Mastery_4";
                 Result_Tier.spriteName = "Mastery_4";
                 CurrentEXP = PlayerData.EXP - Global.RequireTotalEXP[3];
 
-                Global.google.SendAchievementScore("YOUR_ACHIEVEMENT_TIER_4_ID", 400);
+                Global.google.SendAchievementScore(SyndraGPGS.achievement_mastery_lv4, 400);
                 break;
             case 5:
                 Main_Tier.spriteName = "Mastery_5";
                 Result_Tier.spriteName = "Mastery_5";
                 CurrentEXP = PlayerData.EXP - Global.RequireTotalEXP[4];
 
-                Global.google.SendAchievementScore("YOUR_ACHIEVEMENT_TIER_5_ID", 500);
+                Global.google.SendAchievementScore(SyndraGPGS.achievement_mastery_lv5, 500);
                 break;
             case 6:
                 Main_Tier.spriteName = "Mastery_6";
                 Result_Tier.spriteName = "Mastery_6";
                 CurrentEXP = PlayerData.EXP - Global.RequireTotalEXP[5];
 
-                Global.google.SendAchievementScore("YOUR_ACHIEVEMENT_TIER_6_ID", 600);
+                Global.google.SendAchievementScore(SyndraGPGS.achievement_mastery_lv6, 600);
                 break;
             case 7:
                 Main_Tier.spriteName = "Mastery_7";
@@ -318,7 +318,7 @@ public class GameEngine : MonoBehaviour {
                     Global.CheckAllBalls();
                 }
 
-                Global.google.SendAchievementScore("YOUR_ACHIEVEMENT_TIER_7_ID", 700);
+                Global.google.SendAchievementScore(SyndraGPGS.achievement_mastery_lv7, 700);
                 break;
         }
 

@@ -244,7 +244,7 @@ public class Global : MonoBehaviour {
 		// ever set to true.
 		if(ownball == PlayerData.Balls.Length) {
 			bAllOwnBalls = true;
-			google.SendAchievementScore("ACHIEVEMENT_ID_ALL_BALLS", 1000);
+			google.SendAchievementScore(SyndraGPGS.achievement_collect_all_balls, 1000);
 		}
 
 		// If no ball has sellType 0, both counts are 0 and this flag becomes true.
