@@ -15,11 +15,12 @@ static class Play
 	{
 		string path = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", path);
+		Environment.SetEnvironmentVariable("GAME_LANGUAGE", null);
 		return path;
 	}
 
 	/// <summary>Boots at PreLoad and waits until the game scene runs.</summary>
-	public static void Boot(int seed = 1)
+	public static void Boot(int seed = 1, float wait = 2f)
 	{
 		Global.Skins.Clear();
 		Global.bCreated = false;
@@ -34,7 +35,7 @@ static class Play
 		Application.openedURLs.Clear();
 		UnityEngine.Random.InitState(seed);
 		Host.Boot();
-		Host.Wait(2f);
+		Host.Wait(wait);
 	}
 
 	/// <summary>A returning player (notice and tutorial seen) with these saved ints.</summary>
