@@ -331,8 +331,8 @@ namespace Scenes
 			Tween<TweenScale>(got, 0.3f).from = new Vector3(5, 5, 5);
 			Sprite("GetBall", got);
 			Label("GachaBallName", got);
-			sm.OneMore = Button("btn_OneMore", panel, () => sm.BuyGacha(byName["btn_OneMore"]));
-			Button("Button_OK", panel, () => ge.PopupClose(panel));
+			sm.OneMore = Button("btn_OneMore", got, () => sm.BuyGacha(byName["btn_OneMore"]));
+			Button("Button_OK", got, () => ge.PopupClose(panel));
 			GameObject shine = Sprite("White_Shine", panel, "white").gameObject;
 			Tween<TweenScale>(shine, 0.5f).from = Vector3.zero;
 			Tween<TweenAlpha>(shine, 0.5f).to = 0f;

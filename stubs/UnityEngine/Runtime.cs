@@ -133,7 +133,7 @@ namespace UnityEngine
 		static void Call(string message)
 		{
 			foreach (MonoBehaviour mb in Live())
-				if (mb.enabled && mb.gameObject.activeInHierarchy && !mb.destroyed) Send(mb, message);
+				if (mb.started && mb.enabled && mb.gameObject.activeInHierarchy && !mb.destroyed) Send(mb, message);
 		}
 
 		static void RunStarts()
@@ -169,6 +169,7 @@ namespace UnityEngine
 			}
 			Time.time = frameTime;
 			Time.deltaTime = seconds * Time.timeScale;
+			RunStarts();
 			Call("Update");
 			RunCoroutines(co => co.wait == null || (co.wait is WaitForSeconds && Time.time >= co.resumeAt - 1e-6f));
 			Call("LateUpdate");
