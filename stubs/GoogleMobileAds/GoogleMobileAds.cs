@@ -37,7 +37,6 @@ namespace GoogleMobileAds.Api
 
 		public event EventHandler<EventArgs> OnAdLoaded;
 		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-		public event EventHandler<EventArgs> OnAdOpening;
 		public event EventHandler<EventArgs> OnAdClosed;
 		public event EventHandler<EventArgs> OnAdLeavingApplication;
 

@@ -56,12 +56,7 @@ namespace Heyzap
 			if (!IsAvailable()) return;
 			ready = false;
 			Debug.Log("[ads] rewarded ad watched to the end");
-			if (listener != null)
-			{
-				listener("show", "default");
-				listener("incentivized_result_complete", "default");
-				listener("hide", "default");
-			}
+			if (listener != null) listener("incentivized_result_complete", "default");
 		}
 	}
 }

@@ -282,7 +282,7 @@ namespace Scenes
 			return items;
 		}
 
-		static void ShopCommon(GameEngine ge, GameObject shop, string prefix)
+		static void ShopCommon(GameObject shop, string prefix)
 		{
 			Label(prefix + "_AD_Remain", shop);
 			Label("Gold", shop).gameObject.AddComponent<ShopGold>();
@@ -295,7 +295,7 @@ namespace Scenes
 			sm.SkinShop = shop;
 			sm.Skins = Array.ConvertAll(Scroll<ItemInfo>("SkinScroll", shop, "Skin_", 5), i => i.gameObject);
 			foreach (string name in new[] { "Skin_Name", "Skin_Price", "Skin_EXP", "Total_EXP" }) Label(name, shop);
-			ShopCommon(ge, shop, "Skin");
+			ShopCommon(shop, "Skin");
 			Button("Skin_Buy", shop, sm.BuySkin);
 			Button("Skin_Select", shop, sm.SelectItem);
 			Button("Skin_AD", shop, sm.ShowShopGold);
@@ -313,7 +313,7 @@ namespace Scenes
 			sm.BallShop = shop;
 			sm.Balls = Scroll<UISprite>("BallScroll", shop, "BallItem_", 30);
 			foreach (string name in new[] { "Ball_Name", "Ball_Price", "Ball_Attack", "Ball_Descript" }) Label(name, shop);
-			ShopCommon(ge, shop, "Ball");
+			ShopCommon(shop, "Ball");
 			Button("Ball_Buy", shop, sm.BuyBall);
 			Button("Ball_Select", shop, sm.SelectItem);
 			Button("Ball_Gacha", shop, () => sm.BuyGacha(byName["Ball_Gacha"]));

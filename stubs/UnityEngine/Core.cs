@@ -144,11 +144,9 @@ namespace UnityEngine
 			co.Step();
 			return co;
 		}
-
-		public void StopAllCoroutines() { Runtime.StopCoroutines(this); }
 	}
 
-	public sealed class Transform : Component, IEnumerable
+	public sealed class Transform : Component
 	{
 		Transform parentTransform;
 		internal readonly List<Transform> children = new List<Transform>();
@@ -157,9 +155,6 @@ namespace UnityEngine
 		public Quaternion rotation = Quaternion.identity;
 
 		public Transform parent { get { return parentTransform; } set { SetParent(value); } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		public Vector3 localPosition { get { return local; } set { local = value; } }
 		public Vector3 position

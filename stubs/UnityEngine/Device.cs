@@ -9,9 +9,9 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		public static float deltaTime, unscaledDeltaTime, time, unscaledTime, fixedTime;
+		public static float deltaTime, unscaledDeltaTime, time, fixedTime;
 		public static float timeScale = 1f, fixedDeltaTime = 0.02f;
-		internal static void Reset() { deltaTime = unscaledDeltaTime = time = unscaledTime = fixedTime = 0f; timeScale = 1f; }
+		internal static void Reset() { deltaTime = unscaledDeltaTime = time = fixedTime = 0f; timeScale = 1f; }
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -21,7 +21,6 @@ namespace UnityEngine
 	{
 		public Vector2 position;
 		public TouchPhase phase;
-		public int fingerId;
 	}
 
 	public static class Input
@@ -48,7 +47,7 @@ namespace UnityEngine
 		internal static void Reset() { finger = null; keys.Clear(); }
 	}
 
-	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+	public static class SleepTimeout { public const int NeverSleep = -1; }
 
 	public static class Screen
 	{

@@ -57,7 +57,6 @@ namespace UnityEngine
 		public float z;
 		public static Quaternion identity { get { return new Quaternion(); } }
 		public static Quaternion Euler(float x, float y, float z) { return new Quaternion { z = z }; }
-		public Vector3 eulerAngles { get { return new Vector3(0, 0, z); } }
 	}
 
 	public struct Color
@@ -85,7 +84,6 @@ namespace UnityEngine
 		public static float Clamp01(float v) { return v < 0f ? 0f : v > 1f ? 1f : v; }
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
-		public static float Abs(float f) { return Math.Abs(f); }
 	}
 
 	public static class Random

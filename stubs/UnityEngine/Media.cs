@@ -9,7 +9,6 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 5f;
 		/// <summary>The viewport, in parts of the screen.</summary>
 		public Rect rect = new Rect(0, 0, 1, 1);
@@ -47,14 +46,12 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f;
 		public bool isPlaying { get; private set; }
 		/// <summary>The names of the clips this source played, in order.</summary>
 		public List<string> played = new List<string>();
 
 		bool Audible { get { return enabled && gameObject.activeInHierarchy; } }
 		public void Play() { if (Audible && clip != null) { isPlaying = true; played.Add(clip.name); } }
-		public void Stop() { isPlaying = false; }
 		public void PlayOneShot(AudioClip oneShot, float volumeScale = 1f) { if (Audible && oneShot != null) played.Add(oneShot.name); }
 		internal override void OnCloned() { played = new List<string>(); }
 	}
@@ -81,10 +78,7 @@ namespace UnityEngine
 		public Color color = Color.white;
 	}
 
-	public class TrailRenderer : Renderer
-	{
-		public Color startColor = Color.white, endColor = Color.white;
-	}
+	public class TrailRenderer : Renderer { }
 
 	public class ParticleSystem : Component
 	{

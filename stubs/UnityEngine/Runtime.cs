@@ -153,7 +153,6 @@ namespace UnityEngine
 		internal static void Frame(float seconds)
 		{
 			Time.unscaledDeltaTime = seconds;
-			Time.unscaledTime += seconds;
 			Time.deltaTime = seconds * Time.timeScale;
 			Time.time += Time.deltaTime;
 			RunStarts();
