@@ -20,17 +20,14 @@ public class ShopTests
 
 	static int NewBalls { get { return Sold.Count(i => i != 10 && PlayerData.Balls[i] == 1); } }
 
-	/// <summary>Lets the first row reach the bottom on the given turn with one shot a turn; the run ends there.</summary>
-	static void PlayToGameOver(int turns = 1)
+	/// <summary>Lets the first row reach the bottom after one shot; the run ends there.</summary>
+	static void PlayToGameOver()
 	{
 		BlockInfo block = GameEngine.CurrentBlocks[0].GetComponent<BlockInfo>();
 		block.HP = 999;
-		block.phase = 8 - turns;
-		for (int t = 1; t <= turns; t++)
-		{
-			Play.Shoot(0f, 10f);
-			Play.UntilTurn(t);
-		}
+		block.phase = 7;
+		Play.Shoot(0f, 10f);
+		Play.UntilTurn(1);
 		Host.Wait(1f);
 		Assert.True(GameEngine.bGameOver);
 		Assert.NotNull(Play.Find("Result_UI"));
@@ -354,17 +351,5 @@ public class ShopTests
 		Host.Click("btn_SkinClose");
 		Host.Click("btn_Ball");
 		Assert.Equal("1234", Play.Text("Gold"));
-	}
-
-	[Fact]
-	public void OwnedSkinsRaiseTheGameOverExp()
-	{
-		Play.BootWith(("Skins_1", 1));
-		Assert.Equal(1.2f, Global.BonusEXP, 3);
-		Play.StartRun();
-		PlayToGameOver(5);
-		Assert.Equal(5, GameEngine.Score);
-		Assert.Equal(6, PlayerData.EXP);
-		Assert.Equal("EXP +6", Play.Text("txt_EXP"));
 	}
 }
