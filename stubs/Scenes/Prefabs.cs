@@ -31,12 +31,7 @@ namespace Scenes
 					gold.AddComponent<EffectHide>();
 					gold.SetActive(false);
 					return gold;
-				case "GetBall":
-					GameObject label = SceneBuilder.Label(name, null).gameObject;
-					SceneBuilder.Tween<TweenAlpha>(label, 0.5f).to = 0f;
-					label.AddComponent<GetBallLabel>();
-					label.SetActive(false);
-					return label;
+				case "GetBall": return BallCountLabel(name, null);
 				case "Get_BallItem": case "BreakParticle": case "CoinParticle": case "CoinBreakParticle":
 					return Effect(name, 0.5f);
 				case "BlackOut":
@@ -53,6 +48,17 @@ namespace Scenes
 					return explosion;
 			}
 			return null;
+		}
+
+		/// <summary>The "+N" label of new balls: it fades out and hides itself, so the next turn can show it again.</summary>
+		internal static GameObject BallCountLabel(string name, GameObject parent)
+		{
+			GameObject label = SceneBuilder.Label(name, parent).gameObject;
+			label.SetActive(false);
+			SceneBuilder.Tween<TweenAlpha>(label, 0.5f).to = 0f;
+			label.AddComponent<GetBallLabel>();
+			label.AddComponent<EffectHide>();
+			return label;
 		}
 
 		static GameObject Effect(string name, float lifetime)

@@ -172,13 +172,9 @@ namespace Scenes
 				Button("btn_Achievement", main, ge.SHowAchivement),
 			};
 			Label("Main_AD_Remain", byName["Main_AD"]).gameObject.AddComponent<RemainAD>();
-			GameObject share = Obj("btn_Share", main);
-			share.AddComponent<UISprite>().spriteName = "btn_Share";
-			share.AddComponent<ButtonSound>().sound = Resources.Load<AudioClip>("Audio/BaseButton");
-			ScreenshotShare screenshot = share.AddComponent<ScreenshotShare>();
-			UIButton shareButton = share.AddComponent<UIButton>();
-			shareButton.onClick.Add(screenshot.ButtonShare);
-			buttons.Add(shareButton);
+			UIButton share = Button("btn_Share", main, () => byName["btn_Share"].GetComponent<ScreenshotShare>().ButtonShare());
+			share.gameObject.AddComponent<ScreenshotShare>();
+			buttons.Add(share);
 			buttons.Add(Button("btn_ShareGame", main, ge.ShareGame));
 			buttons.Add(Button("btn_Facebook", main, ge.FacebookLink));
 			buttons.Add(Button("btn_Review", main, ge.Review));
@@ -213,11 +209,7 @@ namespace Scenes
 			Tween<TweenScale>(bonus, 0.3f).from = Vector3.zero;
 			Tween<TweenPosition>(bonus, 0.3f).to = new Vector3(0, 2, 0);
 			Label("txt_ClearBonus", bonus);
-			GameObject getBall = Label("Label_GetBall", ui).gameObject;
-			getBall.SetActive(false);
-			Tween<TweenAlpha>(getBall, 0.5f).to = 0f;
-			getBall.AddComponent<GetBallLabel>();
-			getBall.AddComponent<EffectHide>();
+			Prefabs.BallCountLabel("Label_GetBall", ui);
 		}
 
 		static void Result(GameEngine ge)

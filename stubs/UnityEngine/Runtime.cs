@@ -155,16 +155,15 @@ namespace UnityEngine
 			Time.unscaledDeltaTime = seconds;
 			Time.deltaTime = seconds * Time.timeScale;
 			Time.time += Time.deltaTime;
-			RunStarts();
 			float frameTime = Time.time;
 			while (Time.fixedTime + Time.fixedDeltaTime <= frameTime + 1e-5f)
 			{
 				Time.fixedTime += Time.fixedDeltaTime;
 				Time.time = Time.fixedTime;
 				Time.deltaTime = Time.fixedDeltaTime;
+				RunStarts();
 				Call("FixedUpdate");
 				Physics2D.Step(Time.fixedDeltaTime);
-				RunStarts();
 			}
 			Time.time = frameTime;
 			Time.deltaTime = seconds * Time.timeScale;
