@@ -33,7 +33,7 @@ public class Ball : MonoBehaviour
 
 		// Only the first ball starts with bCreated false, so later balls are each added to
 		// newBalls once, on reaching the first landing spot.
-		if(GameEngine.Balls.Count == 0){
+		if(GameEngine.Balls[0] == this){
 			bCreated = false;
 		} else {
 			bCreated = true;

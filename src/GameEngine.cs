@@ -1271,6 +1271,7 @@ public class GameEngine : MonoBehaviour {
 
         Result_UI.gameObject.SetActive(false);
         Result_UI.ResetToBeginning();
+        loadedObjects.Remove(Result_UI.gameObject);
 
         InGame_UI.gameObject.SetActive(true);
 

@@ -208,8 +208,8 @@ public class Global : MonoBehaviour {
 			PlayerData.Date = cd;
 			PlayerPrefs.SetInt ("Date", PlayerData.Date);
 
-			// DailyGold is true only on the first launch of a new day. Every later launch that day
-			// writes false.
+			// DailyGold turns true on the first launch of a new day and stays saved until the bonus
+			// is paid.
 			PlayerData.DailyGold = true;
 			PlayerPrefs.SetString("Daily", PlayerData.DailyGold.ToString());
 
@@ -217,8 +217,6 @@ public class Global : MonoBehaviour {
 			PlayerPrefs.SetInt ("RemainAD", PlayerData.RemainAD);
 		}
 		else {
-			PlayerData.DailyGold = false;
-			PlayerPrefs.SetString("Daily", PlayerData.DailyGold.ToString());
 			// The default of 5 matches AdCapacity when no value has been saved yet.
 			PlayerData.RemainAD = PlayerPrefs.GetInt ("RemainAD", 5);
 		}

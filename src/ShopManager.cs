@@ -430,7 +430,7 @@ public class ShopManager : MonoBehaviour {
         }
 
         GachaPanel.SetActive(true);
-        GameEngine.loadedObjects.Add(GachaPanel);
+        if (!bOneMore) GameEngine.loadedObjects.Add(GachaPanel);
         BallImages.SetActive(true);
         GetBallObj.SetActive(false);
         GetBallObj.transform.localScale = new Vector3(5, 5, 5);

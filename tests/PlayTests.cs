@@ -56,7 +56,7 @@ public class PlayTests
 
 		PlayerPrefs.SetInt("RemainAD", 2);
 		Play.Boot();
-		Assert.False(PlayerData.DailyGold);
+		Assert.True(PlayerData.DailyGold);
 		Assert.Equal(2, PlayerData.RemainAD);
 	}
 
@@ -165,6 +165,16 @@ public class PlayTests
 		Assert.Equal(2, GameEngine.Balls.Count);
 		Assert.Equal("+ 1", Play.Engine.Label_GetBall.GetComponent<UILabel>().text);
 		Assert.Equal("x 2", Play.Text("Label_BallEA"));
+		for (int turn = 3; turn <= 8; turn++)
+		{
+			int balls = GameEngine.Balls.Count;
+			item = GameEngine.Ball_Item.First(i => i.activeInHierarchy);
+			Play.Engine.Label_GetBall.SetActive(false);
+			Play.Shoot(item.transform.position.x, item.transform.position.y);
+			Play.UntilTurn(turn);
+			string label = Play.Engine.Label_GetBall.activeSelf ? Play.Engine.Label_GetBall.GetComponent<UILabel>().text : "+ 0";
+			Assert.Equal("+ " + (GameEngine.Balls.Count - balls), label);
+		}
 	}
 
 	[Fact]
@@ -173,7 +183,7 @@ public class PlayTests
 		Play.BootWith();
 		Play.StartRun();
 		int previous = 0;
-		for (int turn = 1; turn <= 6; turn++)
+		for (int turn = 1; turn <= 8; turn++)
 		{
 			NextTurn();
 			int row = GameEngine.Blocks.Count(b => b.activeInHierarchy && b.GetComponent<BlockInfo>().phase == 1);

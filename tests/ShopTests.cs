@@ -46,6 +46,9 @@ public class ShopTests
 		Assert.False(GameEngine.bGameOver);
 		Assert.DoesNotContain(GameEngine.CurrentBlocks, b => b.transform.position.y < 2);
 		Assert.NotEmpty(GameEngine.CurrentBlocks);
+		Host.Back();
+		Assert.NotNull(Play.Find("Pause_UI"));
+		Host.Back();
 		Play.Shoot(0f, 10f);
 		Play.UntilTurn(2);
 		Assert.Equal(2, GameEngine.turn);
@@ -164,6 +167,9 @@ public class ShopTests
 		Assert.Equal(0, PlayerData.Gold);
 		Assert.Equal(2, NewBalls);
 		Assert.False(Play.Find("btn_OneMore").GetComponent<UIButton>().enabled);
+		Host.Click("Button_OK");
+		Host.Back();
+		Assert.Null(Play.Find("BallShop_UI"));
 		Assert.Equal(0, Host.Errors);
 	}
 
