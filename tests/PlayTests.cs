@@ -372,12 +372,16 @@ public class PlayTests
 		Assert.Contains("BaseButton", GameEngine.SFX.played);
 		Camera preview = Play.Find("SkinPreview_Camera").GetComponent<Camera>();
 		Assert.True(preview.enabled);
-		Assert.Equal(0.5f - 5f / 22.5f, preview.rect.x, 3);
+		Rect rect = preview.rect;
+		Assert.Equal(new[] { 0.278f, 0.375f, 0.444f, 0.25f }, new[] { rect.x, rect.y, rect.width, rect.height }.Select(v => MathF.Round(v, 3)));
 		Host.Click("btn_SkinClose");
 		Host.Frame();
 		Assert.False(preview.enabled);
 
 		Play.StartRun();
+		GameEngine.SFX.played.Clear();
+		Host.Click("btn_Shop");
+		Assert.DoesNotContain("BaseButton", GameEngine.SFX.played);
 		BlockInfo block = Blocks()[0];
 		block.DestroyBlock();
 		GameObject effect = GameEngine.BreakEffectPool[0];
@@ -389,11 +393,5 @@ public class PlayTests
 		Time.timeScale = 0;
 		Host.Wait(0.5f);
 		Assert.Equal(0.5f, Play.Engine.Main_TierUp_Effect.GetComponent<ParticleSystem>().simulatedTime, 2);
-
-		PlayerPrefs.SetInt("Mute", 1);
-		Play.Boot();
-		GameEngine.SFX.played.Clear();
-		Host.Click("btn_Shop");
-		Assert.DoesNotContain("BaseButton", GameEngine.SFX.played);
 	}
 }

@@ -349,13 +349,18 @@ public class ShopTests
 	[Fact]
 	public void ShopGoldLabelsShowTheGoldAndTheAdMarkerHidesAtZero()
 	{
-		Play.BootWith(("Gold", 1234), ("RemainAD", 0), ("Date", Today));
+		Play.BootWith(("Gold", 1234), ("RemainAD", 1), ("Date", Today));
 		Assert.Equal("1234", Play.Text("Gold"));
-		Assert.False(Shown("Main_AD_Remain"));
 		Host.Click("btn_Shop");
 		Assert.Equal("1234", Play.Text("Gold"));
 		Host.Click("btn_SkinClose");
 		Host.Click("btn_Ball");
 		Assert.Equal("1234", Play.Text("Gold"));
+		Host.Click("btn_BallClose");
+		Play.StartRun();
+		PlayerData.RemainAD = 0;
+		Host.Frame();
+		Assert.True(Play.Shop.Main_AD.gameObject.activeSelf);
+		Assert.False(Play.Shop.Main_AD_Remain.gameObject.activeSelf);
 	}
 }

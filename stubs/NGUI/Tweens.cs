@@ -5,7 +5,6 @@ using UnityEngine;
 public abstract class UITweener : MonoBehaviour
 {
 	public float duration = 1f;
-	public bool ignoreTimeScale = true;
 	protected float factor;
 
 	public void ResetToBeginning()
@@ -18,7 +17,7 @@ public abstract class UITweener : MonoBehaviour
 
 	void Update()
 	{
-		factor += (ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime) / (duration > 0f ? duration : 1e-4f);
+		factor += Time.unscaledDeltaTime / (duration > 0f ? duration : 1e-4f);
 		if (factor >= 1f) factor = 1f;
 		Sample(factor);
 		if (factor >= 1f) enabled = false;

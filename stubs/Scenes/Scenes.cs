@@ -49,7 +49,7 @@ namespace Scenes
 
 		static UIButton Button(string name, GameObject parent, Action onClick, bool active = true)
 		{
-			GameObject go = Sprite(name, parent, name, active).gameObject;
+			GameObject go = Sprite(name, parent, active: active).gameObject;
 			go.AddComponent<ButtonSound>().sound = Resources.Load<AudioClip>("Audio/BaseButton");
 			UIButton button = go.AddComponent<UIButton>();
 			button.onClick.Add(onClick);
@@ -255,7 +255,7 @@ namespace Scenes
 			Sprite("fade", null, "black").alpha = 0f;
 		}
 
-		/// <summary>A scroll list of items with a ScrollInfo trigger over the first; the shop stands away from the playfield.</summary>
+		/// <summary>A scroll list of items with a ScrollInfo trigger over the first.</summary>
 		static T[] Scroll<T>(string name, GameObject shop, string itemName, int count) where T : Component, new()
 		{
 			GameObject list = Obj(name, shop);
@@ -283,7 +283,7 @@ namespace Scenes
 
 		static void SkinShop(GameEngine ge, ShopManager sm)
 		{
-			GameObject shop = Obj("SkinShop_UI", null, 0, 100, false);
+			GameObject shop = Obj("SkinShop_UI", null, 0, 0, false);
 			sm.SkinShop = shop;
 			sm.Skins = Array.ConvertAll(Scroll<ItemInfo>("SkinScroll", shop, "Skin_", 5), i => i.gameObject);
 			foreach (string name in new[] { "Skin_Name", "Skin_Price", "Skin_EXP", "Total_EXP" }) Label(name, shop);

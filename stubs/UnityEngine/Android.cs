@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's Java bridge, answering as a plain Android device: intents, Uri, the
 // current activity and its package manager. startActivity prints the intent, as the share sheet would show it.
+// The setting GAME_PACKAGES (names split by commas) lists the packages that the device has installed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -37,7 +38,8 @@ namespace UnityEngine
 	/// <summary>The device behind the Java bridge: what is installed, and the activities started.</summary>
 	public static class AndroidDevice
 	{
-		public static readonly List<string> InstalledPackages = new List<string>();
+		public static readonly List<string> InstalledPackages =
+			new List<string>((Environment.GetEnvironmentVariable("GAME_PACKAGES") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries));
 		public static readonly List<AndroidJavaObject> StartedActivities = new List<AndroidJavaObject>();
 
 		static readonly Dictionary<string, string> intentConstants = new Dictionary<string, string>

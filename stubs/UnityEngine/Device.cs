@@ -9,13 +9,14 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		public static float deltaTime, unscaledDeltaTime, time, fixedTime;
+		public static float deltaTime, unscaledDeltaTime, time;
+		internal static float fixedTime;
 		public static float timeScale = 1f, fixedDeltaTime = 0.02f;
 		internal static void Reset() { deltaTime = unscaledDeltaTime = time = fixedTime = 0f; timeScale = 1f; }
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-	public enum KeyCode { None = 0, Escape = 27 }
+	public enum KeyCode { Escape = 27 }
 
 	public struct Touch
 	{
@@ -57,7 +58,7 @@ namespace UnityEngine
 		public static int sleepTimeout;
 	}
 
-	public enum SystemLanguage { English, Korean, Portuguese, Spanish, French, Unknown }
+	public enum SystemLanguage { English, Korean }
 
 	public static class Application
 	{

@@ -85,7 +85,10 @@ namespace UnityEngine
 
 		static string Number(float f) { return f.ToString("0.##", CultureInfo.InvariantCulture); }
 
-		/// <summary>The screen as text: visible widgets in scene order, then blocks, items and balls.</summary>
+		/// <summary>The block's kind as its shown child tells it; a plain block has none.</summary>
+		static string Kind(BlockInfo b) { return b.Siege.activeSelf ? " boss" : b.Gold.activeSelf ? " gold" : b.Bomb.activeSelf ? " bomb" : ""; }
+
+		/// <summary>The screen as text: visible widgets in scene order, then blocks, items and balls, then the game's audio sources.</summary>
 		public static string Show()
 		{
 			StringBuilder sb = new StringBuilder();
@@ -95,7 +98,8 @@ namespace UnityEngine
 				UIWidget widget = go.GetComponent<UIWidget>();
 				if (widget == null || widget.finalAlpha < 0.01f || go.name == "Label_HP(Clone)") continue;
 				UIButton button = go.GetComponent<UIButton>();
-				if (button != null) sb.AppendLine("button " + go.name + (button.enabled ? "" : " (disabled)"));
+				if (button != null)
+					sb.AppendLine("button " + go.name + (widget is UISprite face && face.spriteName != "" ? ": " + face.spriteName : "") + (button.enabled ? "" : " (disabled)"));
 				else if (widget is UILabel label) sb.AppendLine("label " + go.name + ": " + label.text.Replace("\n", " | "));
 				else if (widget is UISprite sprite)
 					sb.AppendLine("sprite " + go.name + ": " + sprite.spriteName + (sprite.fillAmount < 1f ? " (fill " + Number(sprite.fillAmount) + ")" : ""));
@@ -105,9 +109,14 @@ namespace UnityEngine
 				Vector3 p = go.transform.position;
 				string at = Number(p.x) + "," + Number(p.y);
 				if (go.GetComponent<BlockInfo>() is BlockInfo info)
-					sb.AppendLine(info.Type == 0 ? "block " + at + " " + info.HP : "item " + at);
+					sb.AppendLine(info.Type == 0 ? "block " + at + " " + info.HP + Kind(info) : "item " + at);
 				else if (go.GetComponent<Ball>() != null) sb.AppendLine("ball " + at);
 			}
+			GameObject blockSound = GameObject.Find("BlockSound");
+			foreach (AudioSource source in new[] { Global.BGM, GameEngine.SFX, blockSound != null ? blockSound.GetComponent<AudioSource>() : null })
+				if (source != null && live.Contains(source.gameObject))
+					sb.AppendLine("audio " + source.gameObject.name + ": " + (!source.enabled ? "off"
+						: (source.clip != null ? source.clip.name : "no clip") + (source.isPlaying ? ", playing" : ", stopped")));
 			return sb.ToString();
 		}
 	}

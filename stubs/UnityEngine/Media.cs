@@ -93,7 +93,7 @@ namespace UnityEngine
 		public void Simulate(float t, bool withChildren, bool restart) { simulatedTime = restart ? t : simulatedTime + t; }
 	}
 
-	public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
+	public enum TextureFormat { RGB24 = 3 }
 
 	public class Texture2D : Object
 	{

@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum ForceMode2D { Force, Impulse }
+	public enum ForceMode2D { Impulse }
 
 	public class Rigidbody2D : Component
 	{
@@ -14,17 +14,17 @@ namespace UnityEngine
 		public float mass = 1f;
 		public bool isKinematic;
 
-		public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
+		/// <summary>An impulse: the force over the mass adds to the velocity at once.</summary>
+		public void AddForce(Vector2 force, ForceMode2D mode)
 		{
-			velocity += force / mass * (mode == ForceMode2D.Impulse ? 1f : Time.fixedDeltaTime);
+			velocity += force / mass;
 		}
 	}
 
 	public abstract class Collider2D : Behaviour
 	{
 		public bool isTrigger;
-		public Vector2 offset;
-		internal Vector2 center { get { return (Vector2)transform.position + offset; } }
+		internal Vector2 center { get { return transform.position; } }
 		/// <summary>The body this collider moves with: on its object or a parent's.</summary>
 		public Rigidbody2D attachedRigidbody
 		{
