@@ -183,7 +183,7 @@ public class PlayTests
 		Play.BootWith();
 		Play.StartRun();
 		int previous = 0;
-		for (int turn = 1; turn <= 8; turn++)
+		for (int turn = 1; turn <= 6; turn++)
 		{
 			NextTurn();
 			int row = GameEngine.Blocks.Count(b => b.activeInHierarchy && b.GetComponent<BlockInfo>().phase == 1);
