@@ -117,9 +117,9 @@ public class BlockInfo : MonoBehaviour {
                 MinionColor.color = new Color(0.8f, 0.1f, 0.1f);
             }
             else if(BlockType == 4){
-                Minion.SetActive(true); Gold.SetActive(false); Bomb.SetActive(false);
+                Minion.SetActive(false); Gold.SetActive(false); Bomb.SetActive(false); Siege.SetActive(true);
                 Block_Color.color = new Color(0.2f, 0f, 1f);
-                MinionColor.color = new Color(0.1f, 0f, 0.8f);
+                SiegeColor.color = new Color(0.1f, 0f, 0.8f);
             }
             ColorChange();
             
@@ -176,7 +176,7 @@ public class BlockInfo : MonoBehaviour {
     void ColorChange(){
         if(Type == 0){
             if(BlockType == 4){
-                int cc = (GameEngine.turn+1) - HP;
+                int cc = ((GameEngine.turn+1)*2 - HP) / 2;
                 ColorB = 0.3f/GameEngine.turn;
                 ColorG = 170f/GameEngine.turn/255;
                 Block_Color.color = new Color(0.2f+(ColorG*cc), ColorB*cc, 1f);

@@ -8,7 +8,7 @@ public class EffectHide : MonoBehaviour {
             time = GetComponent<ParticleSystem>().main.startLifetime.constant;
         }
         else if(GetComponent<Animator>() != null){
-            time = GetComponent<Animator>().GetCurrentAnimatorClipInfo(0).Length;
+            time = GetComponent<Animator>().GetCurrentAnimatorClipInfo(0)[0].clip.length;
         }
         StartCoroutine(Hide());
     }

@@ -136,6 +136,12 @@ public class Global : MonoBehaviour {
 	int CurrentTier;
 
 	void Awake() {
+		// A second copy, from loading this scene again, goes at once; the kept one holds the state.
+		if(bCreated) {
+			Destroy(this.transform.gameObject);
+			return;
+		}
+
 		// Keeps the screen awake for the whole session, not just during play.
 		Screen.sleepTimeout = (int) SleepTimeout.NeverSleep;
 		Application.targetFrameRate = 60;

@@ -52,7 +52,7 @@ public class HeyZapInit : MonoBehaviour {
 
 		bannerView.OnAdLoaded += this.HandleAdLoaded;
 		bannerView.OnAdFailedToLoad += this.HandleAdFailedToLoad;
-		bannerView.OnAdLoaded += this.HandleAdOpened;
+		bannerView.OnAdOpening += this.HandleAdOpened;
 		bannerView.OnAdClosed += this.HandleAdClosed;
 		bannerView.OnAdLeavingApplication += this.HandleAdLeftApplication;
 		

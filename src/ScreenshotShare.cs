@@ -33,9 +33,10 @@ public class ScreenshotShare : MonoBehaviour {
         screenTexture.Apply();
 
         byte[] dataToSave = screenTexture.EncodeToPNG();
+        Destroy(screenTexture);
 
         string destination =
-            Path.Combine(Application.persistentDataPath, System.DateTime.Now.ToString("yyyy-MM-dd-HHmmss") + ".jpg");
+            Path.Combine(Application.persistentDataPath, System.DateTime.Now.ToString("yyyy-MM-dd-HHmmss") + ".png");
 
         File.WriteAllBytes(destination, dataToSave);
         
@@ -50,7 +51,7 @@ public class ScreenshotShare : MonoBehaviour {
 
             intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), uriObject);
 
-            intentObject.Call<AndroidJavaObject>("setType", "image/jpeg");
+            intentObject.Call<AndroidJavaObject>("setType", "image/png");
 
             AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");

@@ -333,7 +333,8 @@ public class ShopManager : MonoBehaviour {
 
     public void GachaBall()
     {
-        CheckBalls();
+        if (!CheckBalls())
+            return;
 
         PlayerData.Balls[gacha] = 1;
         PlayerPrefs.SetInt("Balls_" + gacha, PlayerData.Balls[gacha]);
@@ -345,6 +346,10 @@ public class ShopManager : MonoBehaviour {
 
     bool CheckBalls()
     {
+        if (Global.bAllNoneEventBalls)
+        {
+            return false;
+        }
         gacha = Random.Range(1, Balls.Length);
         if (Global.BallInfo[gacha].sellType == 0)
         {
@@ -520,6 +525,7 @@ public class ShopManager : MonoBehaviour {
             if(PlayerData.Tier >= 7)
             {
                 getEXP = 0;
+                rewardEXP = 0;
             }
             else
             {

@@ -43,6 +43,13 @@ public class PlayTests
 		Host.Wait(1f);
 		Assert.True(Play.Find("Main_UI") != null);
 		Assert.Null(Play.Find("NotiPopup"));
+
+		AudioSource music = Global.BGM;
+		UnityEngine.SceneManagement.SceneManager.LoadScene("PreLoad");
+		Host.Wait(2f);
+		Assert.Same(music, Global.BGM);
+		Assert.Equal(5, Global.Skins.Count);
+		Assert.True(Play.Find("Main_UI") != null);
 		Assert.Equal(0, Host.Errors);
 	}
 
@@ -267,7 +274,9 @@ public class PlayTests
 		List<BlockInfo> upper = Blocks().Where(b => b.transform.position.y > lowest).ToList();
 		int lowestRow = Blocks().Count - upper.Count;
 		Host.Click("Ultimate_Button");
+		Assert.True(Play.Find("BlackOut(Clone)") != null);
 		Host.Wait(0.7f);
+		Assert.Null(Play.Find("BlackOut(Clone)"));
 		Assert.All(Blocks(), b => Assert.True(b.transform.position.y > lowest));
 		Assert.All(upper, b => Assert.True(b.gameObject.activeSelf));
 		Assert.Equal(lowestRow, Play.Engine.Current_UltGuage);

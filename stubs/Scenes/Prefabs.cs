@@ -36,7 +36,7 @@ namespace Scenes
 					return Effect(name, 0.5f);
 				case "BlackOut":
 					GameObject blackout = SceneBuilder.Obj(name, active: false);
-					blackout.AddComponent<Animator>();
+					blackout.AddComponent<Animator>().clip = new AnimationClip { name = "BlackOut", length = 0.5f };
 					blackout.AddComponent<EffectHide>();
 					return blackout;
 				case "Explosion":

@@ -29,6 +29,17 @@ namespace UnityEngine
 			return (T)(Object)copy;
 		}
 
+		/// <summary>Takes an object, with its children, out of the game at once.</summary>
+		public static void Destroy(Object obj)
+		{
+			if (obj is GameObject go)
+			{
+				if (go.activeInHierarchy) Runtime.Deactivate(go);
+				foreach (GameObject g in Runtime.Subtree(go)) { g.destroyed = true; Runtime.objects.Remove(g); }
+			}
+			else if (obj != null) obj.destroyed = true;
+		}
+
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target is Component c ? c.gameObject : (GameObject)target;

@@ -56,15 +56,27 @@ namespace UnityEngine
 		internal override void OnCloned() { played = new List<string>(); }
 	}
 
-	public struct AnimatorClipInfo { }
+	public class AnimationClip : Object
+	{
+		public float length { get; internal set; }
+	}
+
+	public struct AnimatorClipInfo
+	{
+		public AnimationClip clip;
+	}
 
 	public class Animator : Behaviour
 	{
 		/// <summary>The triggers set on this animator, in order.</summary>
 		public List<string> triggers = new List<string>();
 		public void SetTrigger(string name) { triggers.Add(name); }
-		/// <summary>One clip plays on the layer.</summary>
-		public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) { return new AnimatorClipInfo[1]; }
+		/// <summary>The clip that plays on the layer, if the animator has one.</summary>
+		internal AnimationClip clip;
+		public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
+		{
+			return clip == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo { clip = clip } };
+		}
 		internal override void OnCloned() { triggers = new List<string>(); }
 	}
 

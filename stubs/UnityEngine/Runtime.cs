@@ -48,7 +48,7 @@ namespace UnityEngine
 			if (mb.enabled && mb.gameObject.activeInHierarchy) Send(mb, "OnEnable");
 		}
 
-		static IEnumerable<GameObject> Subtree(GameObject go)
+		internal static IEnumerable<GameObject> Subtree(GameObject go)
 		{
 			yield return go;
 			foreach (Transform child in go.transform.children.ToArray())
