@@ -11,7 +11,8 @@ namespace UnityEngine
 		public string name;
 		internal bool destroyed;
 
-		static bool IsNull(Object o) { return (object)o == null || o.destroyed; }
+		/// <summary>A component is gone with its object.</summary>
+		static bool IsNull(Object o) { return (object)o == null || o.destroyed || o is Component c && c.gameObject.destroyed; }
 		public static bool operator ==(Object a, Object b) { return IsNull(a) || IsNull(b) ? IsNull(a) && IsNull(b) : ReferenceEquals(a, b); }
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 		public override bool Equals(object o) { return o is Object other ? this == other : o == null && IsNull(this); }

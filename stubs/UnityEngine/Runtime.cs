@@ -133,7 +133,7 @@ namespace UnityEngine
 		static void Call(string message)
 		{
 			foreach (MonoBehaviour mb in Live())
-				if (mb.started && mb.enabled && mb.gameObject.activeInHierarchy && !mb.destroyed) Send(mb, message);
+				if (mb.started && mb.enabled && mb.gameObject.activeInHierarchy && mb != null) Send(mb, message);
 		}
 
 		static void RunStarts()
@@ -145,8 +145,8 @@ namespace UnityEngine
 		static void RunCoroutines(Func<Coroutine, bool> ready)
 		{
 			foreach (Coroutine co in coroutines.ToArray())
-				if (!co.done && !co.owner.destroyed && co.owner.gameObject.activeInHierarchy && ready(co)) co.Step();
-			coroutines.RemoveAll(co => co.done || co.owner.destroyed);
+				if (!co.done && co.owner != null && co.owner.gameObject.activeInHierarchy && ready(co)) co.Step();
+			coroutines.RemoveAll(co => co.done || co.owner == null);
 		}
 
 		/// <summary>One frame of the given real length.</summary>
@@ -200,7 +200,7 @@ namespace UnityEngine
 				while (root.transform.parent != null) root = root.transform.parent.gameObject;
 				if (!root.keep) { go.destroyed = true; objects.Remove(go); }
 			}
-			coroutines.RemoveAll(co => co.owner.destroyed);
+			coroutines.RemoveAll(co => co.owner == null);
 			int first = objects.Count;
 			Loading = true;
 			try { Scenes.SceneBuilder.Build(scene); }
