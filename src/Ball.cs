@@ -156,14 +156,14 @@ public class Ball : MonoBehaviour
 				}
 			}
 			if(GameEngine.EffectPool[GameEngine.EffectPool.Count - 1].activeInHierarchy){
-				GameObject Effect = Instantiate(Global.Get_Item_Ball_Effect) as GameObject;
+				GameObject Effect = Instantiate(Global.Get_Item_Ball_Effect);
 				GameEngine.EffectPool.Add(Effect);
 				Effect.transform.position = pos;
 				Effect.SetActive(true);
 			}
 		}
 		else{
-			GameObject Effect = Instantiate(Global.Get_Item_Ball_Effect) as GameObject;
+			GameObject Effect = Instantiate(Global.Get_Item_Ball_Effect);
 			GameEngine.EffectPool.Add(Effect);
 			Effect.transform.position = pos;
 			Effect.SetActive(true);

@@ -139,7 +139,7 @@ public class GameEngine : MonoBehaviour {
             Main_Sound.GetComponent<UIButton>().disabledSprite = "button_soundoff";
         }
 
-        CoinParticle = Instantiate(Global.CoinParticle) as GameObject;
+        CoinParticle = Instantiate(Global.CoinParticle);
         CoinParticle.SetActive(false);
 
         for (int i = 0; i < Syndra.Length; i++)
@@ -367,7 +367,7 @@ public class GameEngine : MonoBehaviour {
         CreateBall(0);
 
         Max_UltGuage = 70 - (PlayerData.Tier * 5);
-        UltGuage.value = (float)Current_UltGuage / (float)Max_UltGuage;
+        UltGuage.value = (float)Current_UltGuage / Max_UltGuage;
         txt_Ultimate.text = Current_UltGuage + " / " + Max_UltGuage;
 
         firstLanding = false;
@@ -502,7 +502,7 @@ public class GameEngine : MonoBehaviour {
     {
         SFX.PlayOneShot(Global.Ball_Start);
 
-        GameObject rick = Instantiate(Global.Balls[PlayerData.SelectBall]) as GameObject;
+        GameObject rick = Instantiate(Global.Balls[PlayerData.SelectBall]);
         Ball BallInfo = rick.GetComponent<Ball>();
 
         rick.transform.position = new Vector3(posX, -12, 0);
@@ -631,7 +631,7 @@ public class GameEngine : MonoBehaviour {
                     {
                         if (Blocks[Blocks.Count - 1].activeInHierarchy)
                         {
-                            GameObject block = Instantiate(Global.Block) as GameObject;
+                            GameObject block = Instantiate(Global.Block);
                             block.transform.localScale = new Vector3(1, 1, 1);
                             Blocks.Add(block);
 
@@ -649,7 +649,7 @@ public class GameEngine : MonoBehaviour {
             }
             else
             {
-                GameObject block = Instantiate(Global.Block) as GameObject;
+                GameObject block = Instantiate(Global.Block);
                 block.transform.localScale = new Vector3(1, 1, 1);
                 Blocks.Add(block);
 
@@ -680,7 +680,7 @@ public class GameEngine : MonoBehaviour {
                 {
                     if (Ball_Item[Ball_Item.Count - 1].activeInHierarchy)
                     {
-                        GameObject item = Instantiate(Global.Item_Ball) as GameObject;
+                        GameObject item = Instantiate(Global.Item_Ball);
                         item.transform.position = BlockPos[pos];
                         Ball_Item.Add(item);
                         break;
@@ -690,7 +690,7 @@ public class GameEngine : MonoBehaviour {
         }
         else
         {
-            GameObject item = Instantiate(Global.Item_Ball) as GameObject;
+            GameObject item = Instantiate(Global.Item_Ball);
             item.transform.position = BlockPos[pos];
             Ball_Item.Add(item);
         }
@@ -726,7 +726,7 @@ public class GameEngine : MonoBehaviour {
                 Ultimate_Button.SetActive(true);
             }
 
-            UltGuage.value = (float)Current_UltGuage / (float)Max_UltGuage;
+            UltGuage.value = (float)Current_UltGuage / Max_UltGuage;
 
             txt_Ultimate.text = Current_UltGuage + " / " + Max_UltGuage;
         }
@@ -817,7 +817,7 @@ public class GameEngine : MonoBehaviour {
 
             if (UltimateEffectPool[UltimateEffectPool.Count - 1].activeInHierarchy)
             {
-                GameObject EffectObj = Instantiate(Global.Ultimate_Effect) as GameObject;
+                GameObject EffectObj = Instantiate(Global.Ultimate_Effect);
                 UltimateEffectPool.Add(EffectObj);
 
                 EffectObj.transform.position = pos;
@@ -826,7 +826,7 @@ public class GameEngine : MonoBehaviour {
         }
         else
         {
-            GameObject EffectObj = Instantiate(Global.Ultimate_Effect) as GameObject;
+            GameObject EffectObj = Instantiate(Global.Ultimate_Effect);
             UltimateEffectPool.Add(EffectObj);
 
             EffectObj.transform.position = pos;
@@ -856,7 +856,7 @@ public class GameEngine : MonoBehaviour {
             Ultimate_Button.SetActive(true);
         }
 
-        UltGuage.value = (float)Current_UltGuage / (float)Max_UltGuage;
+        UltGuage.value = (float)Current_UltGuage / Max_UltGuage;
         txt_Ultimate.text = Current_UltGuage + " / " + Max_UltGuage;
 
         ClearBonus.GetComponent<TweenScale>().ResetToBeginning();

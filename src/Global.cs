@@ -143,7 +143,7 @@ public class Global : MonoBehaviour {
 		}
 
 		// Keeps the screen awake for the whole session, not just during play.
-		Screen.sleepTimeout = (int) SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		Application.targetFrameRate = 60;
 
 		BGM = GetComponent<AudioSource> ();
