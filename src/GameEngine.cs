@@ -898,11 +898,7 @@ public class GameEngine : MonoBehaviour {
         {
             for (int i = 0; i < Input.touchCount; i++)
             {
-                Touch touch = Input.GetTouch(i);
-
-                Vector3 guiPosition = Camera.main.ScreenToWorldPoint(new Vector3(touch.position.x, touch.position.y, 0f));
-
-                currentTouch = touch;
+                currentTouch = Input.GetTouch(i);
             }
 
             if (currentTouch.phase == TouchPhase.Began)
@@ -936,9 +932,7 @@ public class GameEngine : MonoBehaviour {
             {
                 Vector3 guiPosition = Camera.main.ScreenToWorldPoint(new Vector3(currentTouch.position.x, currentTouch.position.y, 0f));
 
-                Vector3 ray = Camera.main.ScreenToWorldPoint(new Vector3(currentTouch.position.x, currentTouch.position.y, 0f));
-
-                Vector2 castPos = new Vector2(ray.x, ray.y);
+                Vector2 castPos = new Vector2(guiPosition.x, guiPosition.y);
                 RaycastHit2D hit = Physics2D.Raycast(castPos, Vector2.zero);
 
                 if (hit.collider != null)
@@ -1193,15 +1187,13 @@ public class GameEngine : MonoBehaviour {
                 Result_DailyBonus.SetActive(true);
                 Result_Label_DailyBonus.text = "DailyBonus" + "\n" + "+" + 500;
 
-                int tempGold = Gold + 500;
-                Result_Gold.text = tempGold.ToString();
+                Result_Gold.text = (Gold + 500).ToString();
             }
             else
             {
                 Result_DailyBonus.SetActive(false);
 
-                int tempGold = Gold;
-                Result_Gold.text = tempGold.ToString();
+                Result_Gold.text = Gold.ToString();
             }
 
             EXPGoal = EXP + calculatescore;

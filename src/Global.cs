@@ -223,8 +223,7 @@ public class Global : MonoBehaviour {
 			PlayerPrefs.SetInt ("RemainAD", PlayerData.RemainAD);
 		}
 		else {
-			// The default of 5 matches AdCapacity when no value has been saved yet.
-			PlayerData.RemainAD = PlayerPrefs.GetInt ("RemainAD", 5);
+			PlayerData.RemainAD = PlayerPrefs.GetInt ("RemainAD", AdCapacity);
 		}
 	}
 
@@ -279,20 +278,11 @@ public class Global : MonoBehaviour {
 	void SkinInfo() {
 		// List order must match the indexes of PlayerData.Skins, which holds 5 slots. CalBonusEXP
 		// reads both by the same index.
-		SkinInformation temp1 = new SkinInformation ("SYNDRA", 0, 0.0f);
-		Skins.Add (temp1);
-		
-		SkinInformation temp2 = new SkinInformation ("QUEEN", 10000, 0.2f);
-		Skins.Add (temp2);
-		
-		SkinInformation temp3 = new SkinInformation ("JUSTICAR", 14000, 0.25f);
-		Skins.Add (temp3);
-
-		SkinInformation temp4 = new SkinInformation ("ATLANTEAN", 14000, 0.25f);
-		Skins.Add (temp4);
-
-		SkinInformation temp5 = new SkinInformation ("SNOW DAY", 20000, 0.3f);
-		Skins.Add (temp5);
+		Skins.Add (new SkinInformation ("SYNDRA", 0, 0.0f));
+		Skins.Add (new SkinInformation ("QUEEN", 10000, 0.2f));
+		Skins.Add (new SkinInformation ("JUSTICAR", 14000, 0.25f));
+		Skins.Add (new SkinInformation ("ATLANTEAN", 14000, 0.25f));
+		Skins.Add (new SkinInformation ("SNOW DAY", 20000, 0.3f));
 	}
 
     // 게임 초기화
@@ -479,9 +469,8 @@ public class Global : MonoBehaviour {
 			return;
 
 		isUpdateAcheive = false;
-		int Tier = PlayerData.Tier;
-		if(CurrentTier != Tier) {
-			CurrentTier = Tier;
+		if(CurrentTier != PlayerData.Tier) {
+			CurrentTier = PlayerData.Tier;
 		}
 	}
 }

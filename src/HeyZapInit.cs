@@ -66,7 +66,7 @@ public class HeyZapInit : MonoBehaviour {
 
 	public void InterstitialShow() {
 		long DeltaTime = System.DateTime.Now.Ticks - nLastShowAD;
-		if (DeltaTime >= 600000000) {
+		if (DeltaTime >= TimeSpan.TicksPerMinute) {
 			HZInterstitialAd.Show ();
 			HZInterstitialAd.Fetch ();
 
