@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class BlockInfo : MonoBehaviour {
     private GameEngine engine;
-    private AudioSource audioSoucre;
+    private AudioSource audioSource;
     public AudioClip clip;
 
     public SpriteRenderer Block_Color;
@@ -39,7 +39,7 @@ public class BlockInfo : MonoBehaviour {
 
     void Start(){
         engine = GameObject.Find("GameEngine").GetComponent <GameEngine>();
-        audioSoucre = GameObject.Find("BlockSound").GetComponent<AudioSource>();
+        audioSource = GameObject.Find("BlockSound").GetComponent<AudioSource>();
     }
 
     void OnEnable(){

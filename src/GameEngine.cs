@@ -342,7 +342,7 @@ public class GameEngine : MonoBehaviour {
             }
         }
 
-        Global.isUpdateAcheive = true;
+        Global.isUpdateAchieve = true;
     }
 
     private void StartSetting()
@@ -402,7 +402,7 @@ public class GameEngine : MonoBehaviour {
     {
         Aim();
         BackButton();
-        CalculaterEXP();
+        CalculateEXP();
         RewardCooltime();
 
         CheckRewardAD();
@@ -410,8 +410,8 @@ public class GameEngine : MonoBehaviour {
 
     public bool bCalculate;
     float CalculateTime;
-    float guageScore;
-    void CalculaterEXP()
+    float gaugeScore;
+    void CalculateEXP()
     {
         if (bCalculate)
         {
@@ -421,11 +421,11 @@ public class GameEngine : MonoBehaviour {
 
                 if (EXPGoal >= NextLevelEXP)
                 {
-                    guageScore = Mathf.Lerp(EXP, NextLevelEXP, CalculateTime);
+                    gaugeScore = Mathf.Lerp(EXP, NextLevelEXP, CalculateTime);
 
-                    if (guageScore == NextLevelEXP)
+                    if (gaugeScore == NextLevelEXP)
                     {
-                        guageScore = 0;
+                        gaugeScore = 0;
                         EXP = 0;
 
                         bLevelup = true;
@@ -435,19 +435,19 @@ public class GameEngine : MonoBehaviour {
                 }
                 else
                 {
-                    guageScore = Mathf.Lerp(EXP, EXPGoal, CalculateTime);
+                    gaugeScore = Mathf.Lerp(EXP, EXPGoal, CalculateTime);
 
-                    if (guageScore == EXPGoal)
+                    if (gaugeScore == EXPGoal)
                     {
                         bCalculate = false;
                     }
                 }
 
-                Main_EXP.text = Mathf.Round(guageScore) + " / " + NextLevelEXP;
-                Main_EXP_Bar.fillAmount = guageScore / NextLevelEXP;
+                Main_EXP.text = Mathf.Round(gaugeScore) + " / " + NextLevelEXP;
+                Main_EXP_Bar.fillAmount = gaugeScore / NextLevelEXP;
 
-                Result_EXP.text = Mathf.Round(guageScore) + " / " + NextLevelEXP;
-                Result_EXP_Bar.fillAmount = guageScore / NextLevelEXP;
+                Result_EXP.text = Mathf.Round(gaugeScore) + " / " + NextLevelEXP;
+                Result_EXP_Bar.fillAmount = gaugeScore / NextLevelEXP;
             }
             else
             {
@@ -502,12 +502,12 @@ public class GameEngine : MonoBehaviour {
     {
         SFX.PlayOneShot(Global.Ball_Start);
 
-        GameObject rick = Instantiate(Global.Balls[PlayerData.SelectBall]);
-        Ball BallInfo = rick.GetComponent<Ball>();
+        GameObject ballObject = Instantiate(Global.Balls[PlayerData.SelectBall]);
+        Ball ball = ballObject.GetComponent<Ball>();
 
-        rick.transform.position = new Vector3(posX, -12, 0);
+        ballObject.transform.position = new Vector3(posX, -12, 0);
 
-        Balls.Add(BallInfo);
+        Balls.Add(ball);
         BallStack++;
     }
 
@@ -1246,7 +1246,7 @@ public class GameEngine : MonoBehaviour {
         yield return new WaitForSeconds(1f);
 
         CalculateTime = 0;
-        guageScore = 0;
+        gaugeScore = 0;
         bCalculate = true;
     }
 
@@ -1831,9 +1831,9 @@ public class GameEngine : MonoBehaviour {
 
     bool checkPackageAppIsPresent(string package)
     {
-        AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject ca = up.GetStatic<AndroidJavaObject>("currentActivity");
-        AndroidJavaObject packageManager = ca.Call<AndroidJavaObject>("getPackageManager");
+        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+        AndroidJavaObject packageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager");
         AndroidJavaObject appList = packageManager.Call<AndroidJavaObject>("getInstalledPackages", 0);
         int size = appList.Call<int>("size");
 

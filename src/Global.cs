@@ -19,7 +19,7 @@ public class SkinInformation
 }
 #endregion
 
-#region BallIformation
+#region BallInformation
 public class BallInformation
 {
 	public int sellType; 
@@ -131,7 +131,7 @@ public class Global : MonoBehaviour {
 
 	public static HeyZapInit heyZap;
 	public static GPGS google;
-	public static bool isUpdateAcheive = true;
+	public static bool isUpdateAchieve = true;
 
 	int CurrentTier;
 
@@ -388,47 +388,47 @@ public class Global : MonoBehaviour {
 		// Each child element of BallData becomes one ball. Its position in the file, not NUM, is
 		// its index into PlayerData.Balls.
 		XmlElement root = xmlDoc["BallData"];
-		List<BallInformation> array = new List<BallInformation>();
+		List<BallInformation> list = new List<BallInformation>();
 		
 		// A non-element child, such as an XML comment, fails the cast to XmlElement and throws.
 		foreach (XmlElement node in root.ChildNodes)
 		{
-			BallInformation at = new BallInformation();
+			BallInformation info = new BallInformation();
             // A missing attribute comes back as an empty string, which Convert.ToInt32 and
             // Convert.ToSingle reject with a FormatException.
-            at.Num = Convert.ToInt32(node.GetAttribute("NUM"));
-            at.sellType = Convert.ToInt32(node.GetAttribute("TYPE"));
-            at.Name = node.GetAttribute("NAME");
-			at.Price = Convert.ToInt32(node.GetAttribute("PRICE"));
-			at.Attack = Convert.ToInt32(node.GetAttribute ("ATTACK"));
+            info.Num = Convert.ToInt32(node.GetAttribute("NUM"));
+            info.sellType = Convert.ToInt32(node.GetAttribute("TYPE"));
+            info.Name = node.GetAttribute("NAME");
+			info.Price = Convert.ToInt32(node.GetAttribute("PRICE"));
+			info.Attack = Convert.ToInt32(node.GetAttribute ("ATTACK"));
 			// Convert.ToSingle uses the current culture, so the decimal separator in the file must
 			// match it.
-			at.Size = Convert.ToSingle(node.GetAttribute("SIZE"));
-			at.spriteName = node.GetAttribute ("SPRITE");
-			at.noneSellString = node.GetAttribute ("NONESELL");
-			at.trail = Convert.ToBoolean(node.GetAttribute("TRAIL"));
+			info.Size = Convert.ToSingle(node.GetAttribute("SIZE"));
+			info.spriteName = node.GetAttribute ("SPRITE");
+			info.noneSellString = node.GetAttribute ("NONESELL");
+			info.trail = Convert.ToBoolean(node.GetAttribute("TRAIL"));
 
-			at.Color_1_R = Convert.ToSingle(node.GetAttribute ("Color_1_R"));
-			at.Color_1_G = Convert.ToSingle(node.GetAttribute ("Color_1_G"));
-			at.Color_1_B = Convert.ToSingle(node.GetAttribute ("Color_1_B"));
+			info.Color_1_R = Convert.ToSingle(node.GetAttribute ("Color_1_R"));
+			info.Color_1_G = Convert.ToSingle(node.GetAttribute ("Color_1_G"));
+			info.Color_1_B = Convert.ToSingle(node.GetAttribute ("Color_1_B"));
 			
-			at.Color_2_R = Convert.ToSingle(node.GetAttribute ("Color_2_R"));
-			at.Color_2_G = Convert.ToSingle(node.GetAttribute ("Color_2_G"));
-			at.Color_2_B = Convert.ToSingle(node.GetAttribute ("Color_2_B"));
+			info.Color_2_R = Convert.ToSingle(node.GetAttribute ("Color_2_R"));
+			info.Color_2_G = Convert.ToSingle(node.GetAttribute ("Color_2_G"));
+			info.Color_2_B = Convert.ToSingle(node.GetAttribute ("Color_2_B"));
 			
-			at.Trail_1_R = Convert.ToSingle(node.GetAttribute ("Trail_R"));
-			at.Trail_1_G = Convert.ToSingle(node.GetAttribute ("Trail_G"));
-			at.Trail_1_B = Convert.ToSingle(node.GetAttribute ("Trail_B"));
+			info.Trail_1_R = Convert.ToSingle(node.GetAttribute ("Trail_R"));
+			info.Trail_1_G = Convert.ToSingle(node.GetAttribute ("Trail_G"));
+			info.Trail_1_B = Convert.ToSingle(node.GetAttribute ("Trail_B"));
 
-			at.Trail_2_R = Convert.ToSingle(node.GetAttribute ("TrailEnd_R"));
-			at.Trail_2_G = Convert.ToSingle(node.GetAttribute ("TrailEnd_G"));
-			at.Trail_2_B = Convert.ToSingle(node.GetAttribute ("TrailEnd_B"));
+			info.Trail_2_R = Convert.ToSingle(node.GetAttribute ("TrailEnd_R"));
+			info.Trail_2_G = Convert.ToSingle(node.GetAttribute ("TrailEnd_G"));
+			info.Trail_2_B = Convert.ToSingle(node.GetAttribute ("TrailEnd_B"));
 
-			array.Add(at);
+			list.Add(info);
 		}
 		
 		
-		return array;
+		return list;
 	}
 
 	public static void CalBonusEXP() {
@@ -464,11 +464,11 @@ public class Global : MonoBehaviour {
 		PlayerPrefs.SetInt ("Mute", PlayerData.Mute);
 	}
 
-	void UpdateAcheivement() {
-		if(!isUpdateAcheive)
+	void UpdateAchievement() {
+		if(!isUpdateAchieve)
 			return;
 
-		isUpdateAcheive = false;
+		isUpdateAchieve = false;
 		if(CurrentTier != PlayerData.Tier) {
 			CurrentTier = PlayerData.Tier;
 		}
