@@ -196,12 +196,9 @@ public class Global : MonoBehaviour {
 			BGM.Play();
 		}
 
-		if(!bCreated)
-        {
-            // bCreated is static, so only the first instance is kept across scene loads.
-            DontDestroyOnLoad(this.transform.gameObject);
-            bCreated = true;
-        }
+        // bCreated is static, so only the first instance is kept across scene loads.
+        DontDestroyOnLoad(this.transform.gameObject);
+        bCreated = true;
     }
 
 	// 00시 보상 초기화
